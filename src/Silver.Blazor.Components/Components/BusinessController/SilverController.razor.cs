@@ -1,0 +1,364 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Silver.Blazor.Components.BusinessController.Search;
+using Silver.BusinessEntities;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.Primitives;
+using Microsoft.JSInterop;
+using Silver.Blazor.Models;
+using Silver.BusinessControllers;
+using Silver.Configuration;
+using Silver.Core;
+using Silver.Extensions;
+using Silver.Models;
+using Silver.Services;
+using Silver.Blazor.ExtendedServices;
+using Silver.Blazor.Components.BusinessController.Kanban;
+using Silver.Blazor.Components.BusinessController.Tables;
+using Silver.Blazor.Components.User;
+using IControllerService = Silver.Services.IControllerService;
+using Syncfusion.Blazor.Buttons;
+using Syncfusion.Blazor.Popups;
+using IActionService = Silver.Services.IActionService;
+using System;
+using Silver.Models.Actions;
+using Silver.Models.Template;
+
+namespace Silver.Blazor.Components.BusinessController
+{
+    [Authorize]
+    public partial class SilverController
+    {
+        [CascadingParameter(Name = "SilverBc")]
+        public SilverBusinessController SilverBc { get; set; }
+
+        [Parameter]
+        public EventCallback<SilverBusinessEntity> OnBusinessEntitySelection { get; set; }
+
+        [Parameter]
+        public TableSelectionMode IsSelectionMode { get; set; } = TableSelectionMode.Normal;
+
+        [Parameter]
+        public string ControllerName { get; set; }
+
+        [Inject]
+        private IServiceProvider serviceProvider { get; set; }
+
+        [Inject]
+        private IMethodEvaluator methodEvaluator { get; set; }
+
+        [Inject]
+        private ISolutionService solutionService { get; set; }
+
+        [Inject]
+        private NavigationManager navigationManager { get; set; }
+
+        [Inject]
+        private IActionQueueService actionQueueService { get; set; }
+
+        [Inject]
+        private IAppState appState { get; set; }
+
+        private SbeEditState SbeEditState { get; set; }
+
+        private SBCSearchButton searchBtn;
+
+        [Inject]
+        private ISearchService searchService { get; set; }
+
+        [Inject]
+        private IControllerService controllerService { get; set; }
+
+        [Inject]
+        private ISilverJsHandler silverJsHandler { get; set; }
+
+        [Inject]
+        private IUserService userService { get; set; }
+
+        [Inject]
+        private SfDialogService dialogService { get; set; }
+
+        [Inject]
+        private IActionService actionService { get; set; }
+
+        private SbelTable sbelTable { get; set; }
+
+        public List<SearchFieldModel> SearchFields { get; set; }
+
+        private BulkActionDialog BulkActionDialog;
+
+        private List<UserAction> BulkActionList;
+
+        private Errors errors = new();
+
+        private Dictionary<string, StringValues> queryValues;
+
+        private bool allowCreate = false;
+
+        private string selectedMethod;
+
+        private string listName;
+
+        protected override async Task OnParametersSetAsync()
+        {
+            selectedMethod = null;
+            errors = new Errors();
+            var uri = new Uri(navigationManager.Uri).Query;
+            queryValues = QueryHelpers.ParseQuery(uri);
+            var user = userService.GetLoggedInUser();
+            if (user != null)
+            {
+                SearchFields = new List<SearchFieldModel>();
+
+                if (queryValues.ContainsKey("listname"))
+                {
+                    listName = queryValues["listname"];
+                }
+
+                SilverBc = controllerService.GetController(ControllerName, listName);
+                if (SilverBc == null)
+                    navigationManager.NavigateTo(Solution.BuildingConfiguration.Reception.InternalStartpage + "?invalidpage=true", false);
+                if (SilverBc == null)
+                {
+                    errors.Add(new Error("Invalid Controller Name"));
+                    return;
+                }
+                else
+                {
+                    if (queryValues != null && queryValues.Count > 0)
+                    {
+                        var queryKeys = queryValues.Where(x => x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
+                        var operatorKeys = queryValues.Where(x => x.Key.ToLower().StartsWith("operator")).AsQueryable();
+                        var searchPatameters = queryValues.Where(x => !x.Key.ToLower().StartsWith("operator") && !x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
+
+                        foreach (var legalSearchField in SilverBc.MainBusinessEntity.Data.SearchFields)
+                        {
+                            var newSearchField = legalSearchField.Base.GetSearchFieldModel();
+                            var legalParam = searchPatameters.Where(x => x.Key.ToLower() == legalSearchField.MappingPropertyName.ToLower()).FirstOrDefault();
+
+                            if (legalParam.Key != null)
+                            {
+                                var operatorExists = operatorKeys.Where(x => x.Key.ToLower() == string.Format("operator{0}", legalParam.Key.ToLower())).FirstOrDefault();
+                                if (operatorExists.Key != null && operatorExists.Value.ToString().ToLower() == "in")
+                                {
+                                    var inList = legalParam.Value.ToList();
+
+                                    newSearchField.Value = inList;
+                                    inList = null;
+                                }
+                                else
+                                {
+                                    newSearchField.Value = legalParam.Value.ToString();
+                                }
+
+                                var sf = SearchFields.Where(x => x.PropertyName == newSearchField.PropertyName).FirstOrDefault();
+                                if (sf != null)
+                                {
+                                    SearchFields.Remove(sf);
+                                }
+
+
+                                if (operatorExists.Key != null)
+                                {
+                                    newSearchField.Operator = operatorExists.Value.ToString();
+                                    if (operatorExists.Value.ToString().ToLower() == "between" || operatorExists.Value.ToString().ToLower() == "notbetween")
+                                    {
+                                        var legalEndValueParam = queryKeys.Where(x => x.Key.ToLower() == string.Format("{0}endvalue", legalParam.Key.ToLower())).FirstOrDefault();
+                                        if ((legalEndValueParam.Key != null))
+                                        {
+                                            newSearchField.ValueEnd = legalEndValueParam.Value.ToString();
+                                        }
+                                    }
+
+                                }
+
+
+
+                                SearchFields.Add(newSearchField);
+
+
+                            }
+
+
+                        }
+
+                        if (SearchFields.Count == 0)
+                        {
+                            SearchFields = searchService.GetControllerDefaultSearchFields(SilverBc);
+                        }
+
+                        queryKeys = null;
+                        operatorKeys = null;
+                        searchPatameters = null;
+
+
+                    }
+
+                }
+            }
+
+            SbeEditState = new SbeEditState(Solution, SilverBc, SilverBc.MainBusinessEntity, null, serviceProvider);
+            var userActions = SbeEditState.UserActions;
+
+            if (userActions.Count > 0)
+            {
+                BulkActionList = userActions.Where(a => a.AllowBulk && a.ActionRunType != ActionRunType.None).ToList();
+            }
+            allowCreate = await methodEvaluator.EvaluateCreate(SilverBc, SbeEditState.Sbe.Data);
+        }
+
+        private void RunMethod(string methodName)
+        {
+            selectedMethod = methodName;
+        }
+        private void MethodSelection(string methodName)
+        {
+            selectedMethod = methodName;
+            StateHasChanged();
+        }
+
+        private List<ChipItem> GetSearchFieldChips()
+        {
+            var result = new List<ChipItem>();
+
+            foreach (var searchFieldModel in SearchFields)
+            {
+                if (searchFieldModel.Operator.ToLower() == "between" || searchFieldModel.Operator.ToLower() == "notbetween")
+                    result.Add(new ChipItem()
+                    {
+                        Value = searchFieldModel.PropertyName,
+                        Text = $"{searchFieldModel.PropertyName} {searchFieldModel.Operator} {searchFieldModel.Value} and {searchFieldModel.ValueEnd}"
+                    });
+                if (searchFieldModel.Operator.ToLower() == "in")
+                {
+
+                    if (searchFieldModel.Value is List<string> valueList)
+                    {
+                        var inText = string.Join(" ,", valueList);
+
+                        result.Add(new ChipItem()
+                        {
+                            Value = searchFieldModel.PropertyName,
+                            Text = $"{searchFieldModel.PropertyName} Is any of {inText}"
+                        });
+                    }
+                    else
+                    {
+                        result.Add(new ChipItem()
+                        {
+                            Value = searchFieldModel.PropertyName,
+                            Text = $"{searchFieldModel.PropertyName} {searchFieldModel.Operator} {searchFieldModel.Value}"
+                        });
+                    }
+
+
+
+
+                }
+
+            }
+            return result;
+        }
+
+        private async Task CloseBulkAction()
+        {
+            await Task.Run(() =>
+            {
+                BulkActionDialog.CleanParameters();
+            });
+        }
+
+        private async Task UpdateUrl(string url)
+        {
+            await silverJsHandler.UpdateUrl(url, true);
+        }
+
+        private async Task Search(List<SearchFieldModel> searchFields)
+        {
+            SearchFields = searchFields;
+            searchBtn.ShowSearchFields = false;
+            await UpdateSearchFieldQueries();
+            await sbelTable.CallRefresh();
+
+            StateHasChanged();
+        }
+
+        private async Task RemoveSearchField(ChipEventArgs arg)
+        {
+            if (arg.Value != null && arg.Value != "")
+            {
+
+                if (SearchFields.Count == 1)
+                {
+                    navigationManager.NavigateTo(SilverBc.GetSilverControllerPageUrl(), true);
+                }
+                else
+                {
+                    var deletedSearchField = SearchFields.Where(x => x.PropertyName == arg.Value).FirstOrDefault();
+                    SearchFields.Remove(deletedSearchField);
+                    await UpdateSearchFieldQueries();
+                }
+
+                sbelTable.CallRefresh();
+
+                StateHasChanged();
+            }
+
+
+        }
+
+        private async Task UpdateSearchFieldQueries()
+        {
+            var sel = new List<string>();
+            foreach (var item in SearchFields)
+            {
+                sel.Add("operator" + item.PropertyName + "=" + item.Operator.ToString());
+                if (item.Operator.ToLower() == "in")
+                {
+                    if (item.Value is List<string> itemList)
+                    {
+                        foreach (var listItem in itemList)
+                        {
+                            sel.Add(item.PropertyName + "=" + listItem);
+                        }
+
+                    }
+                    
+                }
+                else
+                {
+                    sel.Add($"{item.PropertyName}={item.Value}");
+                    if (item.DefaultOperator == false)
+                    {
+                        if (item.ValueEnd != null)
+                        {
+                            sel.Add(item.PropertyName + "EndValue=" + item.ValueEnd);
+                        }
+                    }
+                }
+
+            }
+            await UpdateUrl("/" + this.ControllerName + "?" + string.Join('&', sel));
+        }
+
+        private void AddNewSbe()
+        {
+            navigationManager.NavigateTo($"{ControllerName}/New", false);
+        }
+
+        private void OnSearchHotKey()
+        {
+            searchBtn.ShowSearchFields = true;
+            StateHasChanged();
+        }
+
+        private void OnRefreshHotKey()
+        {
+            sbelTable.CallRefresh();
+        }
+    }
+}
