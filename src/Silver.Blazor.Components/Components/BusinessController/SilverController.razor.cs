@@ -13,7 +13,6 @@ using Silver.Blazor.Models;
 using Silver.BusinessControllers;
 using Silver.Configuration;
 using Silver.Core;
-using Silver.Extensions;
 using Silver.Models;
 using Silver.Services;
 using Silver.Blazor.ExtendedServices;
@@ -86,6 +85,8 @@ namespace Silver.Blazor.Components.BusinessController
         private IActionService actionService { get; set; }
 
         private SbelTable sbelTable { get; set; }
+
+        private SilverKanbanComponent kanban;
 
         public List<SearchFieldModel> SearchFields { get; set; }
 
@@ -202,6 +203,7 @@ namespace Silver.Blazor.Components.BusinessController
             }
 
             SbeEditState = new SbeEditState(Solution, SilverBc, SilverBc.MainBusinessEntity, null, serviceProvider);
+            SbeEditState.OnRefresh += () => InvokeAsync(RefreshList);
             var userActions = SbeEditState.UserActions;
 
             if (userActions.Count > 0)
@@ -233,7 +235,7 @@ namespace Silver.Blazor.Components.BusinessController
                         Value = searchFieldModel.PropertyName,
                         Text = $"{searchFieldModel.PropertyName} {searchFieldModel.Operator} {searchFieldModel.Value} and {searchFieldModel.ValueEnd}"
                     });
-                if (searchFieldModel.Operator.ToLower() == "in")
+                else if (searchFieldModel.Operator.ToLower() == "in")
                 {
 
                     if (searchFieldModel.Value is List<string> valueList)
@@ -259,6 +261,14 @@ namespace Silver.Blazor.Components.BusinessController
 
 
                 }
+                else
+                {
+                    result.Add(new ChipItem()
+                    {
+                        Value = searchFieldModel.PropertyName,
+                        Text = $"{searchFieldModel.PropertyName} {searchFieldModel.Operator} {searchFieldModel.Value}"
+                    });
+                }
 
             }
             return result;
@@ -279,10 +289,11 @@ namespace Silver.Blazor.Components.BusinessController
 
         private async Task Search(List<SearchFieldModel> searchFields)
         {
-            SearchFields = searchFields;
+            SearchFields.Clear();
+            SearchFields.AddRange(searchFields);
             searchBtn.ShowSearchFields = false;
             await UpdateSearchFieldQueries();
-            await sbelTable.CallRefresh();
+            await RefreshList();
 
             StateHasChanged();
         }
@@ -303,7 +314,7 @@ namespace Silver.Blazor.Components.BusinessController
                     await UpdateSearchFieldQueries();
                 }
 
-                sbelTable.CallRefresh();
+                RefreshList();
 
                 StateHasChanged();
             }
@@ -358,7 +369,12 @@ namespace Silver.Blazor.Components.BusinessController
 
         private void OnRefreshHotKey()
         {
-            sbelTable.CallRefresh();
+            RefreshList();
+        }
+
+        private Task RefreshList()
+        {
+            return SilverBc.Configuration.Kanban != null && SilverBc.Configuration.Kanban.Enable && IsSelectionMode == TableSelectionMode.Normal ? kanban.LoadData() : sbelTable.CallRefresh();
         }
     }
 }

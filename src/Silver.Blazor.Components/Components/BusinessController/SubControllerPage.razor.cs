@@ -10,35 +10,18 @@ using Silver.Blazor.Models;
 using Silver.BusinessControllers;
 using Silver.BusinessEntities;
 using Silver.Core;
-using Silver.Core.BusinessCommon;
 using Silver.Models;
 using Silver.Models.Template;
 using Silver.Services;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using Microsoft.AspNetCore.Components.Web;
-using Silver.Blazor.Components.Core;
-using Silver.Blazor.Components.Core.Menus;
-using Silver.Blazor.Components.Notifications;
-using Silver.BusinessControllers.BusinessEntities;
-using Silver.Core.BusinessEntities;
-using Silver.Extensions;
-using static Silver.Blazor.Services.BusinessEntities.BusinessEntityCardHandler;
-using Silver.Blazor.Components.BusinessEntity.BeCardComponents;
 using Silver.Configuration;
-using Silver.Blazor.Components.Core.Tables;
 using Microsoft.AspNetCore.Components.Forms;
-using Silver.Core.Entities;
 using Silver.Blazor.Components.BusinessEntity.BeViewComponents;
-using Silver.BusinessEntities.Template;
 using System.CodeDom.Compiler;
 using Microsoft.AspNetCore.Components.Authorization;
 using Syncfusion.Blazor.Buttons;
-using Silver.Blazor.Components.Filter;
-using Silver.Blazor.Components.Filter.Dropdowns;
-using Silver.Blazor.Services.GlobalTheme;
-using Silver.Services.Navigation;
-using Silver.Application;
 
 namespace Silver.Blazor.Components.BusinessController;
 
@@ -424,7 +407,8 @@ public class SubControllerPage : SilverSolutionComponentBase, IDisposable
 
     private async Task LoadSbel()
     {
-        Sbel = await controllerService.GetSubController(SubSilverBc, SbeEditState.Sbe.Data, BusinessSubController);
+        Sbel = await controllerService.GetSubController(SubSilverBc, SbeEditState.Sbe.Data, BusinessSubController, SearchFields);
+        OnSbelLoad(Sbel);
         isVisible = true;
         await InvokeAsync(StateHasChanged);
     }
@@ -479,6 +463,7 @@ public class SubControllerPage : SilverSolutionComponentBase, IDisposable
         {
             if (SearchFields.Count == 1)
             {
+                SearchFields.Clear();
             }
             else
             {

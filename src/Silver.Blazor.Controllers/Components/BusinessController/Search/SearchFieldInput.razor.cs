@@ -325,6 +325,7 @@ namespace Silver.Blazor.Components.BusinessController.Search
                         SearchFieldModel.Value = StringValue;
                         break;
                     case "datetime":
+                        if (DateTimeValue != default)
                         {
                             SearchFieldModel.Value = DateTimeValue.ToString();
                             if (Operator.ToLower() == "between" || Operator.ToLower() == "notbetween")

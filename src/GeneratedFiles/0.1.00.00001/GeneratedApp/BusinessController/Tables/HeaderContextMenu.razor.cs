@@ -54,7 +54,7 @@ public class HeaderContextMenu : SilverSolutionComponentBase
             MenuItems = new List<MenuItem>();
 
             var groupable = this.SilverBC.MainBusinessEntity.Data.GroupByFields.Any(x => x.MappingPropertyName == Property.MappingPropertyName);
-            if (groupable)
+            if (groupable && GroupBy != null)
             {
                 if (GroupBy.Name == Property.MappingPropertyName)
                 {

@@ -64,6 +64,7 @@ public class SbelRow : SilverSolutionComponentBase
         builder.AddMarkupContent(14, "\n\n");
         builder.OpenComponent<SilverContextMenu>(15);
         builder.AddComponentParameter(16, "Sbe", SilverBusinessEntity);
+        builder.AddComponentParameter(17, "OnItemSelection", new Action<string>(key => navManager.NavigateTo(SilverBusinessEntity.GetSbeURl() + "?returnurl=/" + SilverBusinessEntity.Configuration.BusinessControllerName)));
         builder.SetKey(SilverBusinessEntity);
         builder.CloseComponent();
     }

@@ -8,7 +8,6 @@ using Silver.Models.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Silver.BusinessEntities.Translator;
 using Syncfusion.Blazor.Kanban;
 using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.ExtendedServices;
@@ -162,7 +161,7 @@ namespace Silver.Blazor.Components.BusinessController.Kanban
 
             await LoadData();
         }
-        private async Task LoadData()
+        public async Task LoadData()
         {
             BusinessEntityProperty beProperty = SilverBc.MainBusinessEntity.Data.Property(SilverBc.Configuration.Kanban.ColumnsSource);
             if (beProperty is not null)

@@ -1,0 +1,6 @@
+namespace Silver.Blazor.Components
+{
+    public class DraroMexComponentBase : SilverSolutionComponentBase
+    {
+    }
+}

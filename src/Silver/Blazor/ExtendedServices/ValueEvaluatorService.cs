@@ -1,0 +1,6 @@
+namespace Silver.Blazor.ExtendedServices
+{
+    public class ValueEvaluatorService : IValueEvaluatorService
+    {
+    }
+}

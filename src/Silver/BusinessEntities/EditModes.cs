@@ -1,0 +1,8 @@
+namespace Silver.BusinessEntities
+{
+    public enum EditModes
+    {
+        Edit,
+        New
+    }
+}

@@ -1,0 +1,7 @@
+namespace Silver.Configuration
+{
+    public class BuildingConfiguration
+    {
+        public ReceptionConfiguration Reception { get; set; } = new();
+    }
+}

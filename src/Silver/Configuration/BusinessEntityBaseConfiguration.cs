@@ -1,0 +1,7 @@
+namespace Silver.Configuration
+{
+    public class BusinessEntityBaseConfiguration
+    {
+        public List<BusinessEntityPropertyMapping> PropertyMappings { get; set; } = new();
+    }
+}

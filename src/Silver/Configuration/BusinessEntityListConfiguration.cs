@@ -1,0 +1,11 @@
+namespace Silver.Configuration
+{
+    public class BusinessEntityListConfiguration
+    {
+        public string Name { get; set; }
+
+        public bool UseLazyLoad { get; set; }
+
+        public BusinessEntityListBaseConfiguration Base { get; set; } = new();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Silver.Configuration
+{
+    public class MainListBaseConfiguration
+    {
+        public bool AllowSearch { get; set; }
+
+        public bool ShowTitle { get; set; }
+    }
+}

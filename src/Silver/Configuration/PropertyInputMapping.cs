@@ -1,0 +1,7 @@
+namespace Silver.Configuration
+{
+    public class PropertyInputMapping
+    {
+        public string ControlType { get; set; } = "CSSilverTextBox";
+    }
+}

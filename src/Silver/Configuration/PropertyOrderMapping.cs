@@ -1,0 +1,9 @@
+namespace Silver.Configuration
+{
+    public class PropertyOrderMapping
+    {
+        public bool OrderField { get; set; }
+
+        public string OrderDirectionString { get; set; } = "ASC";
+    }
+}

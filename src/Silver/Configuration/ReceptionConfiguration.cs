@@ -1,0 +1,7 @@
+namespace Silver.Configuration
+{
+    public class ReceptionConfiguration
+    {
+        public string InternalStartpage { get; set; }
+    }
+}

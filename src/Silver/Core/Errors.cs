@@ -1,0 +1,6 @@
+namespace Silver.Core
+{
+    public class Errors : List<Error>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Silver.Core
+{
+    public class SilverUserSession
+    {
+        public string UserName { get; set; }
+    }
+}

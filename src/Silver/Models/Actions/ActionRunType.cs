@@ -1,0 +1,9 @@
+namespace Silver.Models.Actions
+{
+    public enum ActionRunType
+    {
+        None,
+        Direct,
+        Queue
+    }
+}

@@ -1,0 +1,11 @@
+namespace Silver.Models
+{
+    public interface INotification
+    {
+        public enum NotificationType
+        {
+            Info,
+            Error
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Silver.BusinessEntities;
+
+namespace Silver.Services
+{
+    public interface IMethodEvaluatorContext
+    {
+        IEnumerable<IBusinessEntity> BusinessEntities { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Silver.Services
+{
+    public class InteractiveOperationResult<T>
+    {
+        public bool Succeeded { get; set; }
+
+        public T Value { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Syncfusion Blazor's grid Action (not served here)
+namespace Syncfusion.Blazor.Grids
+{
+    public enum Action
+    {
+        Sorting
+    }
+}
