@@ -174,7 +174,8 @@ namespace Silver.Blazor.Components.BusinessController.Tables
 
             SortFieldsModel sortField = new SortFieldsModel()
             {
-                Name=this.SortField?.Name
+                Name=this.SortField?.Name,
+                Direction=this.SortField?.Direction
             };
 
       if (sortField.Name == sbep.MappingPropertyName)

@@ -1,0 +1,99 @@
+using Bunit;
+using Silver.Blazor.Components.BusinessController.Tables;
+using Syncfusion.Blazor.Navigations;
+using Xunit;
+
+namespace Silver.Blazor.Tests;
+
+public class ListPageTests : SilverTestContext
+{
+    private static List<string> Headers(IRenderedComponent<Silver.Blazor.Components.BusinessController.SilverController> page) =>
+        page.FindAll("thead th").Select(x => x.TextContent.Trim()).Where(x => x.Length > 0).ToList();
+
+    [Fact]
+    public void The_first_page_shows_its_rows_and_the_visible_columns()
+    {
+        var page = RenderController("Customers");
+
+        Assert.Equal(new[] { "Alice Adams", "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Emma Etoile" }, Names(page));
+        Assert.Equal(new[] { "Name", "City", "Country", "IsActive", "Credit", "Since" }, Headers(page));
+        Assert.Equal("Germany", page.Find("tbody tr td:nth-child(3)").TextContent.Trim());
+        Assert.Equal("Customers", page.Find(".control-title").TextContent);
+        Assert.Equal(new[] { "1", "2" }, page.FindAll(".sf-pager-page").Select(x => x.TextContent));
+    }
+
+    [Fact]
+    public void A_column_with_a_list_method_shows_only_where_it_holds_and_a_list_gives_its_own_columns()
+    {
+        Assert.DoesNotContain("Credit", Headers(RenderController("Customers", "?City=Lyon&operatorCity=EQ")));
+        Assert.Equal(new[] { "Name", "City" }, Headers(RenderController("Customers", "?listname=CustomerShortList")));
+    }
+
+    [Fact]
+    public void Pager_sort_box_and_page_size_reload_the_list()
+    {
+        var page = RenderController("Customers");
+
+        page.FindAll(".sf-pager-page")[1].Click();
+        Assert.Equal(new[] { "Felipe Flores", "Greta Graf", "Hugo Henri", "Ines Iglesias" }, Names(page));
+
+        page.Find(".sbel-table-pager select.sf-dropdown").Change("City descending");
+        Assert.Equal(new[] { "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores" }, Names(page));
+
+        page.Find(".sf-pager-size").Change("10");
+        Assert.Equal(9, Names(page).Count);
+    }
+
+    [Fact]
+    public void A_header_click_sorts_ascending_then_descending_then_by_the_default_order()
+    {
+        var page = RenderController("Customers");
+
+        page.Find("th#HeaderMenuCity").Click();
+        Assert.Equal(new[] { "Alice Adams", "Greta Graf", "Emma Etoile", "Hugo Henri", "Carla Cruz" }, Names(page));
+
+        page.Find("th#HeaderMenuCity").Click();
+        Assert.Equal(new[] { "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores" }, Names(page));
+
+        page.Find("th#HeaderMenuCity").Click();
+        Assert.Equal("Alice Adams", Names(page)[0]);
+    }
+
+    [Fact]
+    public void The_header_menu_groups_sorts_and_ungroups()
+    {
+        var page = RenderController("Customers");
+        Task Select(string property, string itemId)
+        {
+            var menu = page.FindComponents<HeaderContextMenu>().Single(x => x.Instance.Property.Name == property);
+            page.WaitForAssertion(() => Assert.Contains(menu.Instance.MenuItems, x => x.Id == itemId));
+            var item = menu.Instance.MenuItems.Single(x => x.Id == itemId);
+            return page.InvokeAsync(() => menu.Instance.HandleMenuItemSelection(new MenuEventArgs<MenuItem> { Item = item }));
+        }
+
+        Select("Country", "groupBy");
+        page.WaitForAssertion(() => Assert.Equal(new[] { "Germany", "France" }, page.FindAll("tr.group-row").Select(x => x.TextContent.Trim())));
+        Assert.Equal(new[] { "Alice Adams", "Dieter Dorn", "Greta Graf", "Bruno Blanc", "Emma Etoile" }, Names(page));
+
+        Select("City", "sortDesc");
+        page.WaitForAssertion(() => Assert.Equal(new[] { "Dieter Dorn", "Alice Adams", "Greta Graf", "Bruno Blanc", "Emma Etoile" }, Names(page)));
+
+        Select("Country", "ungroup");
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("tr.group-row")));
+        Assert.Equal("Ines Iglesias", Names(page)[0]);
+    }
+
+    [Fact]
+    public void Refresh_reloads_and_an_unknown_controller_shows_an_error_and_goes_to_the_start_page()
+    {
+        var page = RenderController("Customers");
+        Record("Customer", "1")["Name"] = "Aaron Adams";
+
+        page.Find("#refreshBtn").Click();
+        Assert.Equal("Aaron Adams", Names(page)[0]);
+
+        var unknown = RenderController("Nope");
+        Assert.Contains("Invalid Controller Name", unknown.Markup);
+        Assert.EndsWith("/Customers?invalidpage=true", Navigation.Uri);
+    }
+}
