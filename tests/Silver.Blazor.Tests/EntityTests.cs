@@ -14,8 +14,6 @@ public class EntityTests : SilverTestContext
     private IRenderedComponent<EntityPage> RenderEntity(string controllerName, string key) =>
         Render<EntityPage>(parameters => parameters.Add(x => x.ControllerName, controllerName).Add(x => x.Key, key));
 
-    private static void Button(IRenderedComponent<EntityPage> page, string text) =>
-        page.FindAll("button").First(x => x.TextContent.Trim() == text).Click();
 
     private static Task Select(IRenderedComponent<SilverContextMenu> menu, string id) =>
         menu.InvokeAsync(() => menu.Instance.HandleMenuItemSelection(new MenuEventArgs<MenuItem> { Item = menu.Instance.MenuItems.Single(x => x.Id == id) }));
@@ -23,31 +21,33 @@ public class EntityTests : SilverTestContext
     [Fact]
     public void A_row_opens_its_entity_whose_changes_are_saved()
     {
-        RenderController("Customers").Find("tr[id='2']").Click();
-        Assert.EndsWith("/Customers/2?returnurl=/Customers", Navigation.Uri);
+        var page = RenderController("Customers");
+        Element(page, "tr[id='2']").Click();
+        page.WaitForAssertion(() => Assert.EndsWith("/Customers/2?returnurl=/Customers", Navigation.Uri));
 
         var entity = RenderEntity("Customers", "2");
-        entity.Find("#fieldCity input").Change("Nice");
+        Element(entity, "#fieldCity input").Change("Nice");
         Button(entity, "Save");
 
-        Assert.Equal("Nice", Record("Customer", "2")["City"]);
-        Assert.EndsWith("/Customers", Navigation.Uri);
+        entity.WaitForAssertion(() => Assert.Equal("Nice", Record("Customer", "2")["City"]));
+        entity.WaitForAssertion(() => Assert.EndsWith("/Customers", Navigation.Uri));
     }
 
     [Fact]
     public void Add_New_opens_an_empty_form_that_adds_the_entity()
     {
-        RenderController("Customers").Find("#newBtn").Click();
-        Assert.EndsWith("/Customers/New", Navigation.Uri);
+        var page = RenderController("Customers");
+        Element(page, "#newBtn").Click();
+        page.WaitForAssertion(() => Assert.EndsWith("/Customers/New", Navigation.Uri));
 
         var entity = RenderEntity("Customers", "New");
-        Assert.Equal("", entity.Find("#fieldName input").GetAttribute("value") ?? "");
-        entity.Find("#fieldName input").Change("Zoe Zimmer");
-        entity.Find("#fieldCountry select").Change("1");
-        entity.Find("#fieldIsActive input").Change(true);
+        Assert.Equal("", Element(entity, "#fieldName input").GetAttribute("value") ?? "");
+        Element(entity, "#fieldName input").Change("Zoe Zimmer");
+        Element(entity, "#fieldCountry select").Change("1");
+        Element(entity, "#fieldIsActive input").Change(true);
         Button(entity, "Save");
 
-        Assert.Equal(new[] { "Zoe Zimmer" }, Names(RenderController("Customers", "?operatorName=Contains&Name=zoe")));
+        AssertNames(RenderController("Customers", "?operatorName=Contains&Name=zoe"), "Zoe Zimmer");
         Assert.Equal("1", Record("Customer", "10")["Country"]);
         Assert.Equal("1", Record("Customer", "10")["IsActive"]);
     }
@@ -60,7 +60,7 @@ public class EntityTests : SilverTestContext
         Assert.Equal(new[] { "Edit", "Delete" }, menu.Instance.MenuItems.Select(x => x.Id));
 
         await Select(menu, "Edit");
-        Assert.EndsWith("/Customers/2?returnurl=/Customers", Navigation.Uri);
+        page.WaitForAssertion(() => Assert.EndsWith("/Customers/2?returnurl=/Customers", Navigation.Uri));
 
         await Select(menu, "Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain("Bruno Blanc", Names(page)));
@@ -74,14 +74,14 @@ public class EntityTests : SilverTestContext
     public void An_orders_customer_is_chosen_in_the_selector_popup()
     {
         var order = RenderEntity("Orders", "3");
-        Assert.Contains("Bruno Blanc", order.Find("#fieldCustomerId").TextContent);
+        Assert.Contains("Bruno Blanc", Element(order, "#fieldCustomerId").TextContent);
 
         Button(order, "Select");
-        order.Find(".sf-dialog tr[id='4']").Click();
+        Element(order, ".sf-dialog tr[id='4']").Click();
 
-        Assert.Empty(order.FindAll(".sf-dialog"));
-        Assert.Contains("Dieter Dorn", order.Find("#fieldCustomerId").TextContent);
+        order.WaitForAssertion(() => Assert.Empty(order.FindAll(".sf-dialog")));
+        order.WaitForAssertion(() => Assert.Contains("Dieter Dorn", Element(order, "#fieldCustomerId").TextContent));
         Button(order, "Save");
-        Assert.Equal("4", Record("Order", "3")["CustomerId"]);
+        order.WaitForAssertion(() => Assert.Equal("4", Record("Order", "3")["CustomerId"]));
     }
 }

@@ -15,10 +15,10 @@ public class ListPageTests : SilverTestContext
     {
         var page = RenderController("Customers");
 
-        Assert.Equal(new[] { "Alice Adams", "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Emma Etoile" }, Names(page));
+        AssertNames(page, "Alice Adams", "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Emma Etoile");
         Assert.Equal(new[] { "Name", "City", "Country", "IsActive", "Credit", "Since" }, Headers(page));
-        Assert.Equal("Germany", page.Find("tbody tr td:nth-child(3)").TextContent.Trim());
-        Assert.Equal("Customers", page.Find(".control-title").TextContent);
+        Assert.Equal("Germany", Element(page, "tbody tr td:nth-child(3)").TextContent.Trim());
+        Assert.Equal("Customers", Element(page, ".control-title").TextContent);
         Assert.Equal(new[] { "1", "2" }, page.FindAll(".sf-pager-page").Select(x => x.TextContent));
     }
 
@@ -34,14 +34,14 @@ public class ListPageTests : SilverTestContext
     {
         var page = RenderController("Customers");
 
-        page.FindAll(".sf-pager-page")[1].Click();
-        Assert.Equal(new[] { "Felipe Flores", "Greta Graf", "Hugo Henri", "Ines Iglesias" }, Names(page));
+        Element(page, ".sf-pager-page", 1).Click();
+        AssertNames(page, "Felipe Flores", "Greta Graf", "Hugo Henri", "Ines Iglesias");
 
-        page.Find(".sbel-table-pager select.sf-dropdown").Change("City descending");
-        Assert.Equal(new[] { "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores" }, Names(page));
+        Element(page, ".sbel-table-pager select.sf-dropdown").Change("City descending");
+        AssertNames(page, "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores");
 
-        page.Find(".sf-pager-size").Change("10");
-        Assert.Equal(9, Names(page).Count);
+        Element(page, ".sf-pager-size").Change("10");
+        page.WaitForAssertion(() => Assert.Equal(9, Names(page).Count));
     }
 
     [Fact]
@@ -49,14 +49,14 @@ public class ListPageTests : SilverTestContext
     {
         var page = RenderController("Customers");
 
-        page.Find("th#HeaderMenuCity").Click();
-        Assert.Equal(new[] { "Alice Adams", "Greta Graf", "Emma Etoile", "Hugo Henri", "Carla Cruz" }, Names(page));
+        Element(page, "th#HeaderMenuCity").Click();
+        AssertNames(page, "Alice Adams", "Greta Graf", "Emma Etoile", "Hugo Henri", "Carla Cruz");
 
-        page.Find("th#HeaderMenuCity").Click();
-        Assert.Equal(new[] { "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores" }, Names(page));
+        Element(page, "th#HeaderMenuCity").Click();
+        AssertNames(page, "Ines Iglesias", "Bruno Blanc", "Dieter Dorn", "Carla Cruz", "Felipe Flores");
 
-        page.Find("th#HeaderMenuCity").Click();
-        Assert.Equal("Alice Adams", Names(page)[0]);
+        Element(page, "th#HeaderMenuCity").Click();
+        page.WaitForAssertion(() => Assert.Equal("Alice Adams", Names(page)[0]));
     }
 
     [Fact]
@@ -73,7 +73,7 @@ public class ListPageTests : SilverTestContext
 
         Select("Country", "groupBy");
         page.WaitForAssertion(() => Assert.Equal(new[] { "Germany", "France" }, page.FindAll("tr.group-row").Select(x => x.TextContent.Trim())));
-        Assert.Equal(new[] { "Alice Adams", "Dieter Dorn", "Greta Graf", "Bruno Blanc", "Emma Etoile" }, Names(page));
+        AssertNames(page, "Alice Adams", "Dieter Dorn", "Greta Graf", "Bruno Blanc", "Emma Etoile");
 
         Select("City", "sortDesc");
         page.WaitForAssertion(() => Assert.Equal(new[] { "Dieter Dorn", "Alice Adams", "Greta Graf", "Bruno Blanc", "Emma Etoile" }, Names(page)));
@@ -89,8 +89,8 @@ public class ListPageTests : SilverTestContext
         var page = RenderController("Customers");
         Record("Customer", "1")["Name"] = "Aaron Adams";
 
-        page.Find("#refreshBtn").Click();
-        Assert.Equal("Aaron Adams", Names(page)[0]);
+        Element(page, "#refreshBtn").Click();
+        page.WaitForAssertion(() => Assert.Equal("Aaron Adams", Names(page)[0]));
 
         var unknown = RenderController("Nope");
         Assert.Contains("Invalid Controller Name", unknown.Markup);

@@ -10,10 +10,8 @@ public class SearchTests : SilverTestContext
     /// <summary>
     /// The search dialog's input of the n-th search field (Customers: Name, City, Country, IsActive, Credit, Since)
     /// </summary>
-    private static IElement Field(IRenderedComponent<SilverController> page, int index) => page.FindAll(".sf-dialog .form-group")[index];
+    private static IElement Field(IRenderedComponent<SilverController> page, int index) => Element(page, ".sf-dialog .form-group", index);
 
-    private static void Button(IRenderedComponent<SilverController> page, string text) =>
-        page.FindAll("button").First(x => x.TextContent.Trim() == text).Click();
 
     private static List<string> Chips(IRenderedComponent<SilverController> page) =>
         page.FindAll(".actionToolbar .sf-chip").Select(x => x.FirstChild.TextContent.Trim()).ToList();
@@ -23,11 +21,11 @@ public class SearchTests : SilverTestContext
     {
         var page = RenderController("Customers");
 
-        page.Find(".search-btn").Click();
+        Element(page, ".search-btn").Click();
         Field(page, 0).QuerySelector("input").Change("ca");
         Button(page, "Search");
 
-        Assert.Equal(new[] { "Carla Cruz" }, Names(page));
+        AssertNames(page, "Carla Cruz");
         Assert.Equal(new[] { "Name Contains ca" }, Chips(page));
         Assert.Empty(page.FindAll(".sf-dialog"));
         var address = JSInterop.Invocations.Last(x => x.Identifier == "history.replaceState").Arguments[2];
@@ -41,7 +39,7 @@ public class SearchTests : SilverTestContext
         void Search(Action fill)
         {
             page = RenderController("Customers");
-            page.Find(".search-btn").Click();
+            Element(page, ".search-btn").Click();
             fill();
             Button(page, "Search");
         }
@@ -52,7 +50,7 @@ public class SearchTests : SilverTestContext
             Field(page, 4).QuerySelectorAll("input")[0].Change("100");
             Field(page, 4).QuerySelectorAll("input")[1].Change("1000");
         });
-        Assert.Equal(new[] { "Carla Cruz", "Ines Iglesias" }, Names(page));
+        AssertNames(page, "Carla Cruz", "Ines Iglesias");
         Assert.Equal(new[] { "Credit between 100 and 1000" }, Chips(page));
 
         Search(() =>
@@ -61,15 +59,15 @@ public class SearchTests : SilverTestContext
             Field(page, 1).QuerySelector("input").Change("Berlin");
             Field(page, 1).QuerySelector("input").Change("Lyon");
         });
-        Assert.Equal(new[] { "Alice Adams", "Emma Etoile", "Greta Graf", "Hugo Henri" }, Names(page));
+        AssertNames(page, "Alice Adams", "Emma Etoile", "Greta Graf", "Hugo Henri");
         Assert.Equal(new[] { "City Is any of Berlin ,Lyon" }, Chips(page));
         Assert.EndsWith("?operatorCity=In&City=Berlin&City=Lyon", JSInterop.Invocations.Last().Arguments[2].ToString());
 
         Search(() => Field(page, 3).QuerySelector("input").Change(false));
-        Assert.Equal(new[] { "Dieter Dorn", "Felipe Flores", "Hugo Henri" }, Names(page));
+        AssertNames(page, "Dieter Dorn", "Felipe Flores", "Hugo Henri");
 
         Search(() => Field(page, 2).QuerySelector("select").Change("2"));
-        Assert.Equal(new[] { "Bruno Blanc", "Emma Etoile", "Hugo Henri" }, Names(page));
+        AssertNames(page, "Bruno Blanc", "Emma Etoile", "Hugo Henri");
         Assert.Equal(new[] { "Country EQ 2" }, Chips(page));
     }
 
@@ -78,11 +76,11 @@ public class SearchTests : SilverTestContext
     {
         var page = RenderController("Orders");
 
-        page.Find(".search-btn").Click();
+        Element(page, ".search-btn").Click();
         Button(page, "Select");
-        page.Find(".sf-dialog .sf-dialog tr[id='3']").Click();
+        Element(page, ".sf-dialog .sf-dialog tr[id='3']").Click();
 
-        Assert.Contains("Carla Cruz", Field(page, 1).TextContent);
+        page.WaitForAssertion(() => Assert.Contains("Carla Cruz", Field(page, 1).TextContent));
         Button(page, "Search");
         page.WaitForAssertion(() => Assert.Equal(new[] { "Monitors", "Desk lamps" }, page.FindAll(".sf-kanban-card").Select(x => x.LastChild.TextContent.Trim())));
     }
@@ -90,11 +88,11 @@ public class SearchTests : SilverTestContext
     [Fact]
     public void An_address_gives_the_same_search_and_one_without_search_fields_the_default_search()
     {
-        Assert.Equal(new[] { "Carla Cruz", "Ines Iglesias" }, Names(RenderController("Customers", "?operatorCredit=between&Credit=100&CreditEndValue=1000")));
-        Assert.Equal(new[] { "Alice Adams", "Emma Etoile", "Greta Graf", "Hugo Henri" }, Names(RenderController("Customers", "?operatorCity=In&City=Berlin&City=Lyon")));
+        AssertNames(RenderController("Customers", "?operatorCredit=between&Credit=100&CreditEndValue=1000"), "Carla Cruz", "Ines Iglesias");
+        AssertNames(RenderController("Customers", "?operatorCity=In&City=Berlin&City=Lyon"), "Alice Adams", "Emma Etoile", "Greta Graf", "Hugo Henri");
 
         var defaults = RenderController("Customers", "?invalidpage=true");
-        Assert.Equal(new[] { "Alice Adams", "Bruno Blanc", "Carla Cruz", "Emma Etoile", "Greta Graf" }, Names(defaults));
+        AssertNames(defaults, "Alice Adams", "Bruno Blanc", "Carla Cruz", "Emma Etoile", "Greta Graf");
         Assert.Equal(new[] { "IsActive EQ 1" }, Chips(defaults));
     }
 
@@ -102,14 +100,14 @@ public class SearchTests : SilverTestContext
     public void Deleting_a_chip_drops_its_field_and_the_last_chip_reloads_the_page()
     {
         var page = RenderController("Customers", "?operatorName=Contains&Name=a&operatorCity=EQ&City=Berlin");
-        Assert.Equal(new[] { "Alice Adams", "Greta Graf" }, Names(page));
+        AssertNames(page, "Alice Adams", "Greta Graf");
 
-        page.FindAll(".sf-chip-delete")[1].Click();
-        Assert.Equal(new[] { "Alice Adams", "Bruno Blanc", "Carla Cruz", "Emma Etoile", "Greta Graf" }, Names(page));
+        Element(page, ".sf-chip-delete", 1).Click();
+        AssertNames(page, "Alice Adams", "Bruno Blanc", "Carla Cruz", "Emma Etoile", "Greta Graf");
         Assert.Equal(new[] { "Name Contains a" }, Chips(page));
 
-        page.Find(".sf-chip-delete").Click();
-        Assert.EndsWith("/Customers", Navigation.Uri);
+        Element(page, ".sf-chip-delete").Click();
+        page.WaitForAssertion(() => Assert.EndsWith("/Customers", Navigation.Uri));
     }
 
     [Fact]
@@ -117,11 +115,11 @@ public class SearchTests : SilverTestContext
     {
         var page = RenderController("Customers");
 
-        page.Find(".search-btn").Click();
+        Element(page, ".search-btn").Click();
         Field(page, 0).QuerySelector("input").Change("ca");
         Button(page, "Cancel");
 
-        Assert.Empty(page.FindAll(".sf-dialog"));
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".sf-dialog")));
         Assert.Equal(5, Names(page).Count);
         Assert.Empty(Chips(page));
     }

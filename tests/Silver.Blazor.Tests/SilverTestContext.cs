@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
@@ -5,6 +6,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Silver.Blazor.Components.BusinessController;
 using Silver.Core;
 using Silver.Services;
+using Xunit;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Silver.Blazor.Tests;
 
@@ -16,6 +20,7 @@ public abstract class SilverTestContext : BunitContext
     protected SilverTestContext(string signedInUser = "tester")
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(5);
         Services.AddSingleton<IConfiguration>(new ConfigurationBuilder()
             .AddInMemoryCollection(new Dictionary<string, string> { ["SignedInUser"] = signedInUser })
             .Build());
@@ -34,6 +39,24 @@ public abstract class SilverTestContext : BunitContext
         Navigation.NavigateTo($"/{controllerName}{query}");
         return Render<SilverController>(parameters => parameters.Add(x => x.ControllerName, controllerName));
     }
+
+    /// <summary>
+    /// The index-th element of the selector, once the page shows it (HeaderContextMenu renders from another thread)
+    /// </summary>
+    protected static IElement Element<T>(IRenderedComponent<T> page, string selector, int index = 0) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.True(page.FindAll(selector).Count > index, selector));
+        return page.FindAll(selector)[index];
+    }
+
+    protected static void Button<T>(IRenderedComponent<T> page, string text) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), x => x.TextContent.Trim() == text));
+        page.FindAll("button").Last(x => x.TextContent.Trim() == text).Click();
+    }
+
+    protected static void AssertNames(IRenderedComponent<SilverController> page, params string[] names) =>
+        page.WaitForAssertion(() => Assert.Equal(names, Names(page)));
 
     /// <summary>
     /// The first cell of each row of the first table: the entities' names
