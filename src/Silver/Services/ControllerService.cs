@@ -136,7 +136,7 @@ namespace Silver.Services
             return Task.FromResult(new SilverActionResult { Result = SilverActionResult.SilverActionsResults.Done });
         }
 
-        public Task<SilverActionResult> DeleteSbeAsync(IBusinessEntity entity, SilverBusinessController controller = null, bool checkPermission = true, bool refreshLookUps = true)
+        public Task<SilverActionResult> DeleteSbeAsync(IBusinessEntity entity, SilverBusinessController controller = null, bool checkPermission = true, bool reload = true)
         {
             Errors = new Errors();
             if (checkPermission && !entity.DeletePermission())

@@ -28,6 +28,9 @@ namespace Silver.Services
 
         Task<SilverActionResult> UpdateSbeAsync(IBusinessEntity entity, bool checkPermission = true, bool refreshLookUps = true);
 
-        Task<SilverActionResult> DeleteSbeAsync(IBusinessEntity entity, SilverBusinessController controller = null, bool checkPermission = true, bool refreshLookUps = true);
+        /// <summary>
+        /// Deletes the entity's record; controller and reload are taken as SilverContextMenu passes them, the deletion needs neither
+        /// </summary>
+        Task<SilverActionResult> DeleteSbeAsync(IBusinessEntity entity, SilverBusinessController controller = null, bool checkPermission = true, bool reload = true);
     }
 }
