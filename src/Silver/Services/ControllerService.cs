@@ -133,7 +133,7 @@ namespace Silver.Services
                 FillLookUpValues(entity);
             }
 
-            return Task.FromResult(new SilverActionResult { Result = SilverActionResult.SilverActionsResults.Done });
+            return Done();
         }
 
         public Task<SilverActionResult> DeleteSbeAsync(IBusinessEntity entity, SilverBusinessController controller = null, bool checkPermission = true, bool reload = true)
@@ -153,6 +153,11 @@ namespace Silver.Services
                 }
             }
 
+            return Done();
+        }
+
+        private static Task<SilverActionResult> Done()
+        {
             return Task.FromResult(new SilverActionResult { Result = SilverActionResult.SilverActionsResults.Done });
         }
 
@@ -225,9 +230,10 @@ namespace Silver.Services
         {
             foreach (var order in orders)
             {
-                var leftProperty = left.Data.Property(order.Name);
-                var result = leftProperty.Base.Compare(leftProperty.ValueToString, right.Data.Property(order.Name).ValueToString)
-                    ?? string.Compare(leftProperty.ValueToString, right.Data.Property(order.Name).ValueToString, StringComparison.OrdinalIgnoreCase);
+                var property = left.Data.Property(order.Name);
+                var leftValue = property.ValueToString;
+                var rightValue = right.Data.Property(order.Name).ValueToString;
+                var result = property.Base.Compare(leftValue, rightValue) ?? string.Compare(leftValue, rightValue, StringComparison.OrdinalIgnoreCase);
                 if (result != 0)
                 {
                     return order.Direction == "descending" ? -result : result;
