@@ -17,6 +17,7 @@ public class ListPageTests : SilverTestContext
 
         AssertNames(page, "Alice Adams", "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Emma Etoile");
         Assert.Equal(new[] { "Name", "City", "Country", "IsActive", "Credit", "Since" }, Headers(page));
+        Assert.Equal(page.FindAll("thead th").Count, page.FindAll("tbody tr:first-child td").Count);
         Assert.Equal("Germany", Element(page, "tbody tr td:nth-child(3)").TextContent.Trim());
         Assert.Equal("Customers", Element(page, ".control-title").TextContent);
         Assert.Equal(new[] { "1", "2" }, page.FindAll(".sf-pager-page").Select(x => x.TextContent));

@@ -53,7 +53,7 @@ namespace Silver.Blazor.Components.BusinessController.Tables
           {
             __builder2.OpenElement(6, "thead");
             __builder2.OpenElement(7, "tr");
-            if (SelectionMode != TableSelectionMode.Single)
+            if (SelectionMode == TableSelectionMode.MultiSelect)
             {
               __builder2.AddMarkupContent(8, "<th></th>");
             }
