@@ -1,6 +1,7 @@
 using Blazored.Toast;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
+using Rapid.Blazor.Application.Pages;
 using Silver.BusinessEntities;
 using Silver.Core;
 using Silver.Models;
@@ -152,5 +153,14 @@ public class SignedOutTests : SilverTestContext
 
         Assert.False(load.Succeeded);
         toasts.WaitForAssertion(() => Assert.Contains("Sign in to see Customers", toasts.Markup));
+    }
+
+    [Fact]
+    public void The_controller_page_with_nobody_signed_in_shows_the_refusal_and_no_rows()
+    {
+        var page = Render<ControllerPage>(parameters => parameters.Add(x => x.ControllerName, "Customers"));
+
+        Assert.Equal("Sign in to see Customers", page.Markup.Trim());
+        Assert.Empty(page.FindAll("tr"));
     }
 }

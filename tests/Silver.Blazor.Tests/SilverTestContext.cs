@@ -1,8 +1,10 @@
 using AngleSharp.Dom;
 using Bunit;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using Silver.Blazor.Components.BusinessController;
 using Silver.Core;
 using Silver.Services;
@@ -13,7 +15,7 @@ using Xunit;
 namespace Silver.Blazor.Tests;
 
 /// <summary>
-/// Renders with the program's own registration and data file; the user named here is signed in (none: nobody)
+/// Renders with the program's own registration (in place of bUnit's placeholder authorization) and data file; the user named here is signed in (none: nobody)
 /// </summary>
 public abstract class SilverTestContext : BunitContext
 {
@@ -24,6 +26,7 @@ public abstract class SilverTestContext : BunitContext
         Services.AddSingleton<IConfiguration>(new ConfigurationBuilder()
             .AddInMemoryCollection(new Dictionary<string, string> { ["SignedInUser"] = signedInUser })
             .Build());
+        Services.RemoveAll<IAuthorizationService>();
         Services.AddSilver(Path.Combine(AppContext.BaseDirectory, "Rapid.Blazor.Application", "silver-solution.json"));
     }
 

@@ -33,6 +33,8 @@ namespace Silver.Services
             services.AddBlazoredModal();
             services.AddSyncfusionBlazor();
             services.AddSignedInUser();
+            services.AddCascadingAuthenticationState();
+            services.AddAuthorizationCore();
             return services;
         }
     }
