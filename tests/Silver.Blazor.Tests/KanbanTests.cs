@@ -29,6 +29,17 @@ public class KanbanTests : SilverTestContext
     }
 
     [Fact]
+    public void A_card_without_a_status_and_a_column_value_without_a_lookup_item_leave_the_board_loading()
+    {
+        Record("Order", "1")["Status"] = "";
+        AssertCards(RenderController("Orders"), "", "Printer paper,Desk lamps", "Cables", "Office chairs,Server rack", "", "Monitors");
+
+        Record("Order", "1")["Status"] = "1";
+        ControllerService.GetController("Orders", null).Configuration.Kanban.KanbanColumns.Columns[0].SelectedValues.Add("9");
+        AssertCards(RenderController("Orders"), "Laptops", "Printer paper,Desk lamps", "Cables", "Office chairs,Server rack", "", "Monitors");
+    }
+
+    [Fact]
     public void Refresh_and_a_search_reload_the_board()
     {
         var page = RenderController("Orders");

@@ -21,6 +21,7 @@ public class ListPageTests : SilverTestContext
         Assert.Equal("Germany", Element(page, "tbody tr td:nth-child(3)").TextContent.Trim());
         Assert.Equal("Customers", Element(page, ".control-title").TextContent);
         Assert.Equal(new[] { "1", "2" }, page.FindAll(".sf-pager-page").Select(x => x.TextContent));
+        Assert.Empty(Render<BaseTable>(parameters => parameters.Add(x => x.Sbel, null)).Markup);
     }
 
     [Fact]
@@ -78,6 +79,8 @@ public class ListPageTests : SilverTestContext
 
         Select("City", "sortDesc");
         page.WaitForAssertion(() => Assert.Equal(new[] { "Dieter Dorn", "Alice Adams", "Greta Graf", "Bruno Blanc", "Emma Etoile" }, Names(page)));
+        page.WaitForAssertion(() => Assert.Equal(new[] { "sortAsc", "sortNone" }, page.FindComponents<HeaderContextMenu>()
+            .Single(x => x.Instance.Property.Name == "City").Instance.MenuItems.Select(x => x.Id).Where(x => x.StartsWith("sort"))));
 
         Select("Country", "ungroup");
         page.WaitForAssertion(() => Assert.Empty(page.FindAll("tr.group-row")));
@@ -93,8 +96,10 @@ public class ListPageTests : SilverTestContext
         Element(page, "#refreshBtn").Click();
         page.WaitForAssertion(() => Assert.Equal("Aaron Adams", Names(page)[0]));
 
-        var unknown = RenderController("Nope");
+        var unknown = RenderController("Nope", "?listname=CustomerShortList");
         Assert.Contains("Invalid Controller Name", unknown.Markup);
         Assert.EndsWith("/Customers?invalidpage=true", Navigation.Uri);
+        unknown.Render(parameters => parameters.Add(x => x.ControllerName, "Customers"));
+        unknown.WaitForAssertion(() => Assert.Equal(new[] { "Name", "City", "Country", "IsActive", "Credit", "Since" }, Headers(unknown)));
     }
 }

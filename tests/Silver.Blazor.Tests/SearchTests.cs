@@ -63,6 +63,16 @@ public class SearchTests : SilverTestContext
         Assert.Equal(new[] { "City Is any of Berlin ,Lyon" }, Chips(page));
         Assert.EndsWith("?operatorCity=In&City=Berlin&City=Lyon", JSInterop.Invocations.Last().Arguments[2].ToString());
 
+        Search(() =>
+        {
+            Field(page, 1).QuerySelector("select").Change("NotIn");
+            Field(page, 1).QuerySelector("input").Change("Berlin");
+            Field(page, 1).QuerySelector("input").Change("Lyon");
+        });
+        AssertNames(page, "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Felipe Flores", "Ines Iglesias");
+        Assert.Equal(new[] { "City Is none of Berlin ,Lyon" }, Chips(page));
+        Assert.EndsWith("?operatorCity=NotIn&City=Berlin&City=Lyon", JSInterop.Invocations.Last().Arguments[2].ToString());
+
         Search(() => Field(page, 3).QuerySelector("input").Change(false));
         AssertNames(page, "Dieter Dorn", "Felipe Flores", "Hugo Henri");
 
@@ -90,6 +100,11 @@ public class SearchTests : SilverTestContext
     {
         AssertNames(RenderController("Customers", "?operatorCredit=between&Credit=100&CreditEndValue=1000"), "Carla Cruz", "Ines Iglesias");
         AssertNames(RenderController("Customers", "?operatorCity=In&City=Berlin&City=Lyon"), "Alice Adams", "Emma Etoile", "Greta Graf", "Hugo Henri");
+        AssertNames(RenderController("Customers", "?operatorCity=NotIn&City=Berlin&City=Lyon"), "Bruno Blanc", "Carla Cruz", "Dieter Dorn", "Felipe Flores", "Ines Iglesias");
+
+        var unsetYesNo = RenderController("Customers", "?operatorName=Contains&Name=e&operatorIsActive=EQ&IsActive=");
+        Element(unsetYesNo, ".search-btn").Click();
+        Assert.Contains("Not set", Field(unsetYesNo, 3).TextContent);
 
         var defaults = RenderController("Customers", "?invalidpage=true");
         AssertNames(defaults, "Alice Adams", "Bruno Blanc", "Carla Cruz", "Emma Etoile", "Greta Graf");

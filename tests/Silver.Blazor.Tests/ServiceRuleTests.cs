@@ -67,6 +67,7 @@ public class ServiceRuleTests : SilverTestContext
     public async Task Controllers_sub_controllers_and_lookups()
     {
         Assert.Null(ControllerService.GetController("Nope", null));
+        Assert.Equal("Invalid Controller Name", (await ControllerService.GetSbelAsync("Nope", null, null, null, 0, 5)).Errors.Single().Message);
         Assert.Equal("CustomerList", ControllerService.GetController("Customers", null).BusinessEntityListName);
         Assert.Equal("CustomerShortList", ControllerService.GetController("Customers", "CustomerShortList").BusinessEntityListName);
 
@@ -112,6 +113,27 @@ public class ServiceRuleTests : SilverTestContext
         var product = (await ControllerService.GetSbelAsync("Products", null, null, null, 0, 1))[0];
         Assert.Equal(SilverActionResult.SilverActionsResults.Failed, (await ControllerService.DeleteSbeAsync(product.Data)).Result);
         Assert.Contains("may not be deleted", ControllerService.Errors.Single().Message);
+    }
+
+    [Fact]
+    public async Task Lists_and_lookups_read_while_entities_are_added()
+    {
+        var adding = Task.Run(async () =>
+        {
+            for (var i = 0; i < 300; i++)
+            {
+                await ControllerService.UpdateSbeAsync(ControllerService.GetController("Customers", null).MainBusinessEntity.Data);
+            }
+        });
+
+        while (!adding.IsCompleted)
+        {
+            await Customers();
+            await ControllerService.GetSbelAsync("Orders", null, null, null, 0, 100);
+        }
+
+        await adding;
+        Assert.Equal(309, (await Customers()).Base.SelectCount);
     }
 
     [Fact]

@@ -44,7 +44,7 @@ public abstract class SilverTestContext : BunitContext
     }
 
     /// <summary>
-    /// The index-th element of the selector, once the page shows it (HeaderContextMenu renders from another thread)
+    /// The index-th element of the selector, once the page shows it (HeaderContextMenu renders again after its parameters are set)
     /// </summary>
     protected static IElement Element<T>(IRenderedComponent<T> page, string selector, int index = 0) where T : IComponent
     {

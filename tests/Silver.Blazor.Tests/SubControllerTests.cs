@@ -1,9 +1,11 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Rapid.Blazor.Application.Pages;
 using Silver.Blazor.Components.BusinessController.Tables;
 using Silver.Blazor.Components.BusinessEntity.BeViewComponents;
 using Silver.Blazor.ExtendedServices;
+using Silver.BusinessControllers;
 using Silver.Core;
 using Silver.Models;
 using Syncfusion.Blazor.Navigations;
@@ -78,6 +80,7 @@ public class SubControllerTests : SilverTestContext
         var page = Render<BEView>(parameters => parameters.AddCascadingValue("SbeEditState", state).AddCascadingValue("SilverBc", customers));
 
         Element(page, ".sub-controller-table tr[id='1']").Click();
+        Assert.Equal("Orders", page.FindComponents<CascadingValue<SilverBusinessController>>().Last(x => x.Instance.Name == "SilverBc").Instance.Value.Name);
         Element(page, ".sf-dialog #fieldTitle input").Change("Tablets");
         Button(page, "Save");
 

@@ -37,7 +37,15 @@ namespace Silver.Services
 
         public Task<SilverBusinessEntityList> GetSbelAsync(string controllerName, List<SearchFieldModel> searchFields, SortFieldsModel sortField, string groupBy, int start, int count, string listName = null)
         {
-            return GetSbelAsync(GetController(controllerName, listName), searchFields, sortField, groupBy, start, count);
+            var controller = GetController(controllerName, listName);
+            if (controller == null)
+            {
+                var unknown = new SilverBusinessEntityList();
+                unknown.Errors.Add(new Error("Invalid Controller Name"));
+                return Task.FromResult(unknown);
+            }
+
+            return GetSbelAsync(controller, searchFields, sortField, groupBy, start, count);
         }
 
         public Task<SilverBusinessEntityList> GetSbelAsync(SilverBusinessController controller, List<SearchFieldModel> searchFields, SortFieldsModel sortField, string groupBy, int start, int count)
@@ -58,7 +66,14 @@ namespace Silver.Services
                 orders.Add(sortField);
             }
 
-            var matching = Records(entityConfiguration)
+            var records = Records(entityConfiguration);
+            List<Dictionary<string, string>> snapshot;
+            lock (records)
+            {
+                snapshot = records.Select(x => new Dictionary<string, string>(x)).ToList();
+            }
+
+            var matching = snapshot
                 .Select(record => CreateSbe(entityConfiguration, record))
                 .Where(sbe => searchFields == null || searchFields.All(x => x.Matches(sbe.Data)))
                 .OrderBy(sbe => sbe, Comparer<SilverBusinessEntity>.Create((left, right) => CompareByOrders(left, right, orders)))
@@ -221,9 +236,13 @@ namespace Silver.Services
             var controller = solution.Configuration.BusinessControllers.First(x => x.Name == lookup.BusinessController);
             var entityConfiguration = solution.Configuration.BusinessEntities.First(x => x.Name == controller.BusinessEntity);
 
-            return Records(entityConfiguration)
-                .Select(x => new SilverComboBoxModel { StringValue = x[entityConfiguration.KeyProperty], Text = x[entityConfiguration.DisplayProperty] })
-                .ToList();
+            var records = Records(entityConfiguration);
+            lock (records)
+            {
+                return records
+                    .Select(x => new SilverComboBoxModel { StringValue = x[entityConfiguration.KeyProperty], Text = x[entityConfiguration.DisplayProperty] })
+                    .ToList();
+            }
         }
 
         private static int CompareByOrders(SilverBusinessEntity left, SilverBusinessEntity right, List<SortFieldsModel> orders)

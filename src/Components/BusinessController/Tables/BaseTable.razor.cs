@@ -205,6 +205,11 @@ namespace Silver.Blazor.Components.BusinessController.Tables
     {
             VisibleColumns = new List<string>();
 
+      if (this.Sbel is null)
+      {
+        return;
+      }
+
       if (this.Sbel.Configuration.Base.ListPropertyMappings.Count > 0)
       {
         foreach (var property in this.Sbel.Configuration.Base.ListPropertyMappings)

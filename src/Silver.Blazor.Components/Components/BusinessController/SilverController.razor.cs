@@ -107,6 +107,7 @@ namespace Silver.Blazor.Components.BusinessController
         protected override async Task OnParametersSetAsync()
         {
             selectedMethod = null;
+            listName = null;
             errors = new Errors();
             var uri = new Uri(navigationManager.Uri).Query;
             queryValues = QueryHelpers.ParseQuery(uri);
@@ -144,7 +145,7 @@ namespace Silver.Blazor.Components.BusinessController
                             if (legalParam.Key != null)
                             {
                                 var operatorExists = operatorKeys.Where(x => x.Key.ToLower() == string.Format("operator{0}", legalParam.Key.ToLower())).FirstOrDefault();
-                                if (operatorExists.Key != null && operatorExists.Value.ToString().ToLower() == "in")
+                                if (operatorExists.Key != null && (operatorExists.Value.ToString().ToLower() == "in" || operatorExists.Value.ToString().ToLower() == "notin"))
                                 {
                                     var inList = legalParam.Value.ToList();
 
@@ -205,6 +206,7 @@ namespace Silver.Blazor.Components.BusinessController
             SbeEditState = new SbeEditState(Solution, SilverBc, SilverBc.MainBusinessEntity, null, serviceProvider);
             SbeEditState.OnRefresh += () => InvokeAsync(RefreshList);
             var userActions = SbeEditState.UserActions;
+            BulkActionList = null;
 
             if (userActions.Count > 0)
             {
@@ -235,7 +237,7 @@ namespace Silver.Blazor.Components.BusinessController
                         Value = searchFieldModel.PropertyName,
                         Text = $"{searchFieldModel.PropertyName} {searchFieldModel.Operator} {searchFieldModel.Value} and {searchFieldModel.ValueEnd}"
                     });
-                else if (searchFieldModel.Operator.ToLower() == "in")
+                else if (searchFieldModel.Operator.ToLower() == "in" || searchFieldModel.Operator.ToLower() == "notin")
                 {
 
                     if (searchFieldModel.Value is List<string> valueList)
@@ -245,7 +247,7 @@ namespace Silver.Blazor.Components.BusinessController
                         result.Add(new ChipItem()
                         {
                             Value = searchFieldModel.PropertyName,
-                            Text = $"{searchFieldModel.PropertyName} Is any of {inText}"
+                            Text = $"{searchFieldModel.PropertyName} {(searchFieldModel.Operator.ToLower() == "in" ? "Is any of" : "Is none of")} {inText}"
                         });
                     }
                     else
@@ -314,7 +316,7 @@ namespace Silver.Blazor.Components.BusinessController
                     await UpdateSearchFieldQueries();
                 }
 
-                RefreshList();
+                await RefreshList();
 
                 StateHasChanged();
             }
@@ -328,13 +330,13 @@ namespace Silver.Blazor.Components.BusinessController
             foreach (var item in SearchFields)
             {
                 sel.Add("operator" + item.PropertyName + "=" + item.Operator.ToString());
-                if (item.Operator.ToLower() == "in")
+                if (item.Operator.ToLower() == "in" || item.Operator.ToLower() == "notin")
                 {
                     if (item.Value is List<string> itemList)
                     {
                         foreach (var listItem in itemList)
                         {
-                            sel.Add(item.PropertyName + "=" + listItem);
+                            sel.Add(item.PropertyName + "=" + Uri.EscapeDataString(listItem));
                         }
 
                     }
@@ -342,12 +344,12 @@ namespace Silver.Blazor.Components.BusinessController
                 }
                 else
                 {
-                    sel.Add($"{item.PropertyName}={item.Value}");
+                    sel.Add($"{item.PropertyName}={Uri.EscapeDataString(item.Value?.ToString() ?? "")}");
                     if (item.DefaultOperator == false)
                     {
                         if (item.ValueEnd != null)
                         {
-                            sel.Add(item.PropertyName + "EndValue=" + item.ValueEnd);
+                            sel.Add(item.PropertyName + "EndValue=" + Uri.EscapeDataString(item.ValueEnd));
                         }
                     }
                 }
@@ -367,9 +369,9 @@ namespace Silver.Blazor.Components.BusinessController
             StateHasChanged();
         }
 
-        private void OnRefreshHotKey()
+        private async Task OnRefreshHotKey()
         {
-            RefreshList();
+            await RefreshList();
         }
 
         private Task RefreshList()

@@ -182,7 +182,7 @@ public class SubControllerPage : SilverSolutionComponentBase, IDisposable
 
                             builder3.OpenComponent<EditButton>(43);
                             builder3.AddComponentParameter(44, "Title", "Edit " + Title + " BusinessEntity");
-                            builder3.AddComponentParameter(45, "Link", "/Editor/" + Solution.Configuration.ID + "/BusinessEntities/" + SilverBc.MainBusinessEntity.Configuration.Name);
+                            builder3.AddComponentParameter(45, "Link", "/Editor/" + Solution.Configuration.ID + "/BusinessEntities/" + SubSilverBc.MainBusinessEntity.Configuration.Name);
                             builder3.CloseComponent();
                             builder3.CloseElement();
                         }
@@ -300,7 +300,7 @@ public class SubControllerPage : SilverSolutionComponentBase, IDisposable
                     {
                         builder3.OpenComponent<CascadingValue<SilverBusinessController>>(101);
                         builder3.AddComponentParameter(102, "Name", "SilverBc");
-                        builder3.AddComponentParameter(103, "Value", SilverBc);
+                        builder3.AddComponentParameter(103, "Value", SubSilverBc);
                         builder3.AddComponentParameter(104, "ChildContent", (RenderFragment)(builder4 =>
                         {
                             builder4.OpenComponent<CascadingValue<SbeEditState>>(105);

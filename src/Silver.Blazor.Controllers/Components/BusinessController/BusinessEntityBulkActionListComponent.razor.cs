@@ -274,7 +274,8 @@ namespace Silver.Blazor.Components.BusinessController
 
         private async Task UpdateBulkSbel()
         {
-            FilteredBulkSbel = controllerService.GetNewSbel(ControllerName);
+            UserAction action = SelectedAction;
+            SilverBusinessEntityList filteredSbel = FilteredBulkSbel = controllerService.GetNewSbel(ControllerName);
 
             IsFiltering = true;
 
@@ -291,48 +292,48 @@ namespace Silver.Blazor.Components.BusinessController
 
             foreach (var bs in searchedSbel)
             {
-                if (SelectedAction.ActionRunType == ActionRunType.Queue)
+                if (action.ActionRunType == ActionRunType.Queue)
                 {
                     bool inQueueCheck = true;
 
                     foreach (var queueUser in actionQueueService.InQueueActions.Values)
                     {
-                        if (queueUser.Any(q => q.UserAction.ActionId == SelectedAction.ActionId && q.BusinessEntity.KeyProperty.ValueToString == bs.Data.KeyProperty.ValueToString))
+                        if (queueUser.Any(q => q.UserAction.ActionId == action.ActionId && q.BusinessEntity.KeyProperty.ValueToString == bs.Data.KeyProperty.ValueToString))
                         {
                             inQueueCheck = false;
                             break;
                         }
                     }
 
-                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, SelectedAction, bs.Data);
+                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, bs.Data);
 
                     if (inQueueCheck && isVisible)
                     {
-                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, SelectedAction, bs.Data);
+                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, bs.Data);
 
                         if (isEnable)
                         {
-                            FilteredBulkSbel.Add(bs);
+                            filteredSbel.Add(bs);
                         }
                     }
                 }
                 else
                 {
-                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, SelectedAction, bs.Data);
+                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, bs.Data);
 
                     if (isVisible)
                     {
-                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, SelectedAction, bs.Data);
+                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, bs.Data);
 
                         if (isEnable)
                         {
-                            FilteredBulkSbel.Add(bs);
+                            filteredSbel.Add(bs);
                         }
                     }
                 }
             }
 
-            IsFiltering = false;
+            IsFiltering = FilteredBulkSbel != filteredSbel;
         }
 
         private void ShowRunConfirmation()

@@ -119,7 +119,7 @@ namespace Silver.Blazor.Components.BusinessController.Search
                 builder.CloseComponent();
             }
 
-            if (Operator?.ToLower() == "in")
+            if (Operator?.ToLower() == "in" || Operator?.ToLower() == "notin")
             {
                 builder.OpenElement(14, "div");
                 builder.AddAttribute(15, "class", "d-flex align-items-center w-100");
@@ -283,7 +283,7 @@ namespace Silver.Blazor.Components.BusinessController.Search
 
             SearchFieldModel.Operator = Operator;
 
-            if (Operator.ToLower() == "in")
+            if (Operator.ToLower() == "in" || Operator.ToLower() == "notin")
             {
                 SearchFieldModel.Value = InValues.Select(x => x.Text).ToList();
             }
@@ -347,7 +347,7 @@ namespace Silver.Blazor.Components.BusinessController.Search
             {
                 Operator = SearchFieldModel.Operator;
 
-                if (Operator.ToLower() == "in" && SearchFieldModel.Value is System.Collections.IEnumerable q)
+                if ((Operator.ToLower() == "in" || Operator.ToLower() == "notin") && SearchFieldModel.Value is System.Collections.IEnumerable q)
                 {
                     InValues = new List<ChipItem>();
 
@@ -363,7 +363,7 @@ namespace Silver.Blazor.Components.BusinessController.Search
                         case "int":
                             if (BaseEntityProperty.Mapping.TreatAsBoolean)
                             {
-                                BoolValue = SearchFieldModel.Value?.ToString() == "1" ? true : false;
+                                BoolValue = SearchFieldModel.Value?.ToString() switch { "1" => true, "0" => false, _ => null };
                             }
                             else
                             {

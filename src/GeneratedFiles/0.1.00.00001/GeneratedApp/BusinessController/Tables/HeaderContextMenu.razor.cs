@@ -48,7 +48,7 @@ public class HeaderContextMenu : SilverSolutionComponentBase
 
     protected override async Task OnParametersSetAsync()
     {
-        await Task.Run(() =>
+        await InvokeAsync(() =>
         {
             TargetId = "#HeaderMenu" + this.Property.MappingPropertyName;
             MenuItems = new List<MenuItem>();
@@ -72,11 +72,11 @@ public class HeaderContextMenu : SilverSolutionComponentBase
                 {
                     if (SortField.Direction == "ascending")
                     {
-                        MenuItems.Add(new MenuItem { Id = "sortAsc", Text = "Sort Asc", IconCss = "fas fa-sort-alpha-down-alt" });
+                        MenuItems.Add(new MenuItem { Id = "sortDesc", Text = "Sort Desc", IconCss = "fas fa-sort-alpha-up" });
                     }
                     else
                     {
-                        MenuItems.Add(new MenuItem { Id = "sortDesc", Text = "Sort Desc", IconCss = "fas fa-sort-alpha-up" });
+                        MenuItems.Add(new MenuItem { Id = "sortAsc", Text = "Sort Asc", IconCss = "fas fa-sort-alpha-down-alt" });
                     }
                     MenuItems.Add(new MenuItem { Id = "sortNone", Text = "Remove Sort" });
                 }
@@ -115,12 +115,12 @@ public class HeaderContextMenu : SilverSolutionComponentBase
         if (args.Item.Id == "groupBy")
         {
             this.GroupBy.Name = Property.MappingPropertyName;
-            OnGroupChange.InvokeAsync();
+            await OnGroupChange.InvokeAsync();
         }
         else if (args.Item.Id == "ungroup")
         {
             this.GroupBy.Name = null;
-            OnGroupChange.InvokeAsync();
+            await OnGroupChange.InvokeAsync();
         }
     }
 }

@@ -223,7 +223,7 @@ namespace Silver.Blazor.Components.BusinessController.Kanban
 
             public void UpdateData(SilverBusinessEntity sbe, KanbanModel kanBan)
             {
-                Status = sbe.Data.Property(kanBan.ColumnsSource).LookUpValue.ToString();
+                Status = sbe.Data.Property(kanBan.ColumnsSource).LookUpValue?.ToString();
                 StatusId = sbe.Data.Property(kanBan.ColumnsSource).ValueToString;
                 if (sbe.Data.Property(kanBan.ContentField).LookUpValue != null)
                 {
@@ -274,7 +274,7 @@ namespace Silver.Blazor.Components.BusinessController.Kanban
             List<string> columns = new List<string>();
             foreach (string value in values.ToList())
             {
-                columns.Add(statusFields.FirstOrDefault(x => x.StringValue == value).Text);
+                columns.Add(statusFields.FirstOrDefault(x => x.StringValue == value)?.Text);
             }
             return columns;
         }
