@@ -290,44 +290,44 @@ namespace Silver.Blazor.Components.BusinessController
 
             SilverBusinessEntityList searchedSbel = search.Value;
 
-            foreach (var bs in searchedSbel)
+            foreach (var sbe in searchedSbel)
             {
                 if (action.ActionRunType == ActionRunType.Queue)
                 {
-                    bool inQueueCheck = true;
+                    bool notInQueue = true;
 
                     foreach (var queueUser in actionQueueService.InQueueActions.Values)
                     {
-                        if (queueUser.Any(q => q.UserAction.ActionId == action.ActionId && q.BusinessEntity.KeyProperty.ValueToString == bs.Data.KeyProperty.ValueToString))
+                        if (queueUser.Any(q => q.UserAction.ActionId == action.ActionId && q.BusinessEntity.KeyProperty.ValueToString == sbe.Data.KeyProperty.ValueToString))
                         {
-                            inQueueCheck = false;
+                            notInQueue = false;
                             break;
                         }
                     }
 
-                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, bs.Data);
+                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, sbe.Data);
 
-                    if (inQueueCheck && isVisible)
+                    if (notInQueue && isVisible)
                     {
-                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, bs.Data);
+                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, sbe.Data);
 
                         if (isEnable)
                         {
-                            filteredSbel.Add(bs);
+                            filteredSbel.Add(sbe);
                         }
                     }
                 }
                 else
                 {
-                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, bs.Data);
+                    bool isVisible = await actionService.EvaluateUserActionVisibility(Solution, action, sbe.Data);
 
                     if (isVisible)
                     {
-                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, bs.Data);
+                        bool isEnable = await actionService.EvaluateUserActionEnable(Solution, action, sbe.Data);
 
                         if (isEnable)
                         {
-                            filteredSbel.Add(bs);
+                            filteredSbel.Add(sbe);
                         }
                     }
                 }

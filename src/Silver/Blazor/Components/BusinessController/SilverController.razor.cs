@@ -133,14 +133,14 @@ namespace Silver.Blazor.Components.BusinessController
                 {
                     if (queryValues != null && queryValues.Count > 0)
                     {
-                        var queryKeys = queryValues.Where(x => x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
+                        var endValueKeys = queryValues.Where(x => x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
                         var operatorKeys = queryValues.Where(x => x.Key.ToLower().StartsWith("operator")).AsQueryable();
-                        var searchPatameters = queryValues.Where(x => !x.Key.ToLower().StartsWith("operator") && !x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
+                        var searchParameters = queryValues.Where(x => !x.Key.ToLower().StartsWith("operator") && !x.Key.ToLower().EndsWith("endvalue")).AsQueryable();
 
                         foreach (var legalSearchField in SilverBc.MainBusinessEntity.Data.SearchFields)
                         {
                             var newSearchField = legalSearchField.Base.GetSearchFieldModel();
-                            var legalParam = searchPatameters.Where(x => x.Key.ToLower() == legalSearchField.MappingPropertyName.ToLower()).FirstOrDefault();
+                            var legalParam = searchParameters.Where(x => x.Key.ToLower() == legalSearchField.MappingPropertyName.ToLower()).FirstOrDefault();
 
                             if (legalParam.Key != null)
                             {
@@ -169,7 +169,7 @@ namespace Silver.Blazor.Components.BusinessController
                                     newSearchField.Operator = operatorExists.Value.ToString();
                                     if (operatorExists.Value.ToString().ToLower() == "between" || operatorExists.Value.ToString().ToLower() == "notbetween")
                                     {
-                                        var legalEndValueParam = queryKeys.Where(x => x.Key.ToLower() == string.Format("{0}endvalue", legalParam.Key.ToLower())).FirstOrDefault();
+                                        var legalEndValueParam = endValueKeys.Where(x => x.Key.ToLower() == string.Format("{0}endvalue", legalParam.Key.ToLower())).FirstOrDefault();
                                         if ((legalEndValueParam.Key != null))
                                         {
                                             newSearchField.ValueEnd = legalEndValueParam.Value.ToString();
@@ -193,9 +193,9 @@ namespace Silver.Blazor.Components.BusinessController
                             SearchFields = searchService.GetControllerDefaultSearchFields(SilverBc);
                         }
 
-                        queryKeys = null;
+                        endValueKeys = null;
                         operatorKeys = null;
-                        searchPatameters = null;
+                        searchParameters = null;
 
 
                     }
@@ -326,17 +326,17 @@ namespace Silver.Blazor.Components.BusinessController
 
         private async Task UpdateSearchFieldQueries()
         {
-            var sel = new List<string>();
+            var queryParts = new List<string>();
             foreach (var item in SearchFields)
             {
-                sel.Add("operator" + item.PropertyName + "=" + item.Operator.ToString());
+                queryParts.Add("operator" + item.PropertyName + "=" + item.Operator.ToString());
                 if (item.Operator.ToLower() == "in" || item.Operator.ToLower() == "notin")
                 {
                     if (item.Value is List<string> itemList)
                     {
                         foreach (var listItem in itemList)
                         {
-                            sel.Add(item.PropertyName + "=" + Uri.EscapeDataString(listItem));
+                            queryParts.Add(item.PropertyName + "=" + Uri.EscapeDataString(listItem));
                         }
 
                     }
@@ -344,18 +344,18 @@ namespace Silver.Blazor.Components.BusinessController
                 }
                 else
                 {
-                    sel.Add($"{item.PropertyName}={Uri.EscapeDataString(item.Value?.ToString() ?? "")}");
+                    queryParts.Add($"{item.PropertyName}={Uri.EscapeDataString(item.Value?.ToString() ?? "")}");
                     if (item.DefaultOperator == false)
                     {
                         if (item.ValueEnd != null)
                         {
-                            sel.Add(item.PropertyName + "EndValue=" + Uri.EscapeDataString(item.ValueEnd));
+                            queryParts.Add(item.PropertyName + "EndValue=" + Uri.EscapeDataString(item.ValueEnd));
                         }
                     }
                 }
 
             }
-            await UpdateUrl("/" + this.ControllerName + "?" + string.Join('&', sel));
+            await UpdateUrl("/" + this.ControllerName + "?" + string.Join('&', queryParts));
         }
 
         private void AddNewSbe()

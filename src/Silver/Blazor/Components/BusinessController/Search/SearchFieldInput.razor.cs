@@ -347,11 +347,11 @@ namespace Silver.Blazor.Components.BusinessController.Search
             {
                 Operator = SearchFieldModel.Operator;
 
-                if ((Operator.ToLower() == "in" || Operator.ToLower() == "notin") && SearchFieldModel.Value is System.Collections.IEnumerable q)
+                if ((Operator.ToLower() == "in" || Operator.ToLower() == "notin") && SearchFieldModel.Value is System.Collections.IEnumerable values)
                 {
                     InValues = new List<ChipItem>();
 
-                    foreach (var item in q)
+                    foreach (var item in values)
                     {
                         InValues.Add(new ChipItem { Text = item.ToString() });
                     }

@@ -64,7 +64,7 @@ namespace Silver.Blazor.Components.BusinessController.Tables
 
       var solutionConfig = this.solutionService.GetSolutionConfigurations(this.Solution);
 
-            var beCardTem = solutionConfig!.BusinessEntityCards!.FirstOrDefault(x => x.ControlId.ToString() == mainListConfig.GridTemplate);
+            var beCardTemplate = solutionConfig!.BusinessEntityCards!.FirstOrDefault(x => x.ControlId.ToString() == mainListConfig.GridTemplate);
 
             __builder.OpenElement(156, "div");
         __builder.AddAttribute(157, "class", (SilverBC.Configuration.MainListConfiguration.GridContainerClass + " " + SilverBC.Configuration.Name));
@@ -73,7 +73,7 @@ namespace Silver.Blazor.Components.BusinessController.Tables
         {
           foreach (var sbe in this.Sbel)
           {
-            var sbeEditState = new SbeEditState(this.Solution, SilverBC,sbe, beCardTem!, this.serviceProvider);
+            var sbeEditState = new SbeEditState(this.Solution, SilverBC,sbe, beCardTemplate!, this.serviceProvider);
 
             __builder.OpenComponent<CascadingValue<SbeEditState>>(158);
             __builder.AddComponentParameter(159, "Name", "SbeEditState");
@@ -97,18 +97,18 @@ namespace Silver.Blazor.Components.BusinessController.Tables
             group x by x.Data.Property(GroupBy.Name).ValueToString)
           {
             var firstSbe = group.First();
-            var p = firstSbe.Data.Property(GroupBy.Name);
+            var groupProperty = firstSbe.Data.Property(GroupBy.Name);
 
             __builder.OpenElement(168, "div");
             __builder.AddAttribute(169, "class", "group-container");
 
             __builder.OpenElement(170, "h1");
-            __builder.AddContent(171, p.ValueToString);
+            __builder.AddContent(171, groupProperty.ValueToString);
             __builder.CloseElement();
 
             foreach (var sbe in group)
             {
-              var sbeEditState = new SbeEditState(this.Solution, SilverBC, sbe, beCardTem!, this.serviceProvider);
+              var sbeEditState = new SbeEditState(this.Solution, SilverBC, sbe, beCardTemplate!, this.serviceProvider);
 
               __builder.OpenComponent<CascadingValue<SbeEditState>>(172);
               __builder.AddComponentParameter(173, "Name", "SbeEditState");

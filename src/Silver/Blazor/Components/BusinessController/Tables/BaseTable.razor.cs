@@ -126,7 +126,7 @@ namespace Silver.Blazor.Components.BusinessController.Tables
                 {
                   if (sbe == group.First())
                   {
-                    BusinessEntityProperty p = sbe.Data.Property(GroupBy.Name);
+                    BusinessEntityProperty groupProperty = sbe.Data.Property(GroupBy.Name);
                     int colSpan = sbe.Data.Properties.Where(x => x.ListColumnField).Count();
                     __builder2.OpenElement(33, "tr");
                     __builder2.AddAttribute(34, "class", "group-row");
@@ -136,7 +136,7 @@ namespace Silver.Blazor.Components.BusinessController.Tables
                     __builder2.OpenElement(38, "div");
                     __builder2.AddAttribute(39, "class", "group-wrapper");
                     __builder2.OpenComponent<SbepValueViewer>(40);
-                    __builder2.AddComponentParameter(41, "Sbep", p);
+                    __builder2.AddComponentParameter(41, "Sbep", groupProperty);
                     __builder2.AddComponentParameter(42, "BusinessEntity", sbe.Data);
                     __builder2.CloseComponent();
                     __builder2.CloseElement();
