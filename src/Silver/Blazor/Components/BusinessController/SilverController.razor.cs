@@ -147,10 +147,7 @@ namespace Silver.Blazor.Components.BusinessController
                                 var operatorExists = operatorKeys.Where(x => x.Key.ToLower() == string.Format("operator{0}", legalParam.Key.ToLower())).FirstOrDefault();
                                 if (operatorExists.Key != null && (operatorExists.Value.ToString().ToLower() == "in" || operatorExists.Value.ToString().ToLower() == "notin"))
                                 {
-                                    var inList = legalParam.Value.ToList();
-
-                                    newSearchField.Value = inList;
-                                    inList = null;
+                                    newSearchField.Value = legalParam.Value.ToList();
                                 }
                                 else
                                 {
@@ -192,10 +189,6 @@ namespace Silver.Blazor.Components.BusinessController
                         {
                             SearchFields = searchService.GetControllerDefaultSearchFields(SilverBc);
                         }
-
-                        endValueKeys = null;
-                        operatorKeys = null;
-                        searchParameters = null;
 
 
                     }

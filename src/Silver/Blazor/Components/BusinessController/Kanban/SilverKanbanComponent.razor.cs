@@ -53,7 +53,7 @@ namespace Silver.Blazor.Components.BusinessController.Kanban
             builder.OpenComponent<SfKanban<KanbanTaskModel>>(4);
             builder.AddAttribute(5, "EnableTooltip", SilverBc.Configuration.Kanban.EnableTooltip);
             builder.AddAttribute(6, "KeyField", "Status");
-            builder.AddAttribute(7, "DataSource", (IEnumerable<KanbanTaskModel>)Tasks);
+            builder.AddAttribute(7, "DataSource", Tasks);
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(kanbanBuilder =>
             {
                 if (SilverBc.Configuration.Kanban.Swimlane != null && SilverBc.Configuration.Kanban.Swimlane.Length > 0)
